@@ -31,12 +31,12 @@ namespace DBManager
             }
         }
 
-        internal static int Ejecutar(string sql, IDictionary<string, object> parametros)
+        internal static void Ejecutar(string sql, IDictionary<string, object> parametros)
         {
             using (var conexion = new NpgsqlConnection(Cadena()))
             {
                 conexion.Open();
-                return Comando(conexion, sql, parametros).ExecuteNonQuery();
+                Comando(conexion, sql, parametros).ExecuteNonQuery();
             }
         }
 
