@@ -81,7 +81,6 @@ namespace Logica.Modulos.Login
                     // propagates out of this method.
                     var dtSwitch = dtParametrosSwitch.Select("Nombre_Parametro = 'OIM_restSwitch'").CopyToDataTable();
                     var registrosConSwitch = dtSwitch.Rows[0]["Valor_Parametro"].ToString();
-                    registrosConSwitch = "Activo";
                     if (registrosConSwitch == "Activo")
                     {
                         TB_USUARIOS_OIM _tbOim = new TB_USUARIOS_OIM();
@@ -120,22 +119,20 @@ namespace Logica.Modulos.Login
                             var parametrosPerfil = p.select(dicParameter).Tables[0];
 
                             string perfilOL = "2";
-                            string perfilTrans = "";
-                            string perfilCanal = "";
+                            string perfilTrans = parametrosPerfil.Select("Nombre_Parametro = 'Transportadora'").Select(f => f["Valor_Parametro"].ToString()).FirstOrDefault();
+                            string perfilCanal = parametrosPerfil.Select("Nombre_Parametro = 'Canales'").Select(f => f["Valor_Parametro"].ToString()).FirstOrDefault();
 
                             perfilbd = dtResenasUsersResult.Rows[0]["profileId"].ToString();
                             idDocumento = dtResenasUsersResult.Rows[0]["identification"].ToString();
                             Login_OIM = dtResenasUsersResult.Rows[0]["username"].ToString();
                             NombreUsuario = dtResenasUsersResult.Rows[0]["names"].ToString() + " " + dtResenasUsersResult.Rows[0]["lastnames"].ToString();
 
-                            // If no profile branch matches, the returned user keeps default field
-                            // values, yet the login is still logged as correct.
                             if (perfilbd == perfilOL)
                             {
                                 _usuario.ID_DOCUMENTO = idDocumento;
                                 _usuario.NOMBRE = NombreUsuario.Replace('Ñ', 'N');
                                 _usuario.NOMBRE_USUARIO = Login_OIM;
-                                _usuario.ROL = Convert.ToInt32(perfilOL);
+                                _usuario.ROL = 1;
                             }
                             else if (perfilbd == perfilTrans)
                             {
@@ -205,7 +202,7 @@ namespace Logica.Modulos.Login
                                 _usuario.ROL = 1;
                             }
                             //CONDICION DE PERFIL TRANSPORTADORA
-                            else if (perfilTrans.Contains(perfilbd))
+                            else if (perfilTrans.Split(',').Contains(perfilbd))
                             {
                                 //Rol Transportadora es 2
                                 _usuario.ID_DOCUMENTO = idDocumento;
@@ -216,6 +213,12 @@ namespace Logica.Modulos.Login
                             }
                             #endregion
                         }                        
+                        // No profile matched: the login is refused.
+                        if (_usuario.ID_DOCUMENTO == null)
+                        {
+                            _logLogin.logloginIncorrecto(usuario);
+                            return null;
+                        }
                         // Logs the first column of the first row, which in the else branch is the
                         // document read into idDocumento.
                         _logLogin.logloginCorrecto(Convert.ToString(dtResenasUsersResult.Rows[0][0]));
@@ -243,9 +246,9 @@ namespace Logica.Modulos.Login
         private Boolean validarDirectorioActivo(string usuario, string password)
         {
             Boolean valido = false;
-            if (usuario != null && password != null)
+            if (usuario != null && !string.IsNullOrEmpty(password))
             {
-                DirectoryEntry dir = new DirectoryEntry();
+                DirectoryEntry dir = null;
                 string ldapServer = "directorio.example";
                 try
                 {
@@ -267,7 +270,7 @@ namespace Logica.Modulos.Login
                 {
                     // This runs even on the early returns in the catch blocks, so the entry is
                     // always disposed.
-                    dir.Dispose();
+                    dir?.Dispose();
                 }
             }
             return valido;

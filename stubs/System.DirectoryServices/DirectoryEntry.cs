@@ -13,10 +13,6 @@ namespace System.DirectoryServices
         private readonly string _usuario;
         private readonly string _password;
 
-        public DirectoryEntry()
-        {
-        }
-
         public DirectoryEntry(string path, string username, string password)
         {
             _usuario = username;
