@@ -68,15 +68,15 @@ namespace Logica.Modulos.Login
                     dicParameter = new Dictionary<string, string>();
                     dicParameter.Add("@USUARIO", usuario);
                     // This first result is always replaced in one of the branches below.
-                    DataTable dtResenasUsersResult = vtap.selectOIM(dicParameter).Tables[0];
+                    DataTable dtUsuario = vtap.selectOIM(dicParameter).Tables[0];
 
-                    TB_PARAMETROS p = new TB_PARAMETROS();
-                    p.cadena = EncryptionManager.Decrypt(ConfigurationManager.ConnectionStrings[cadena].ToString());
-                    p.querySelect = "WHERE Nombre_Parametro like @OIM";
+                    TB_PARAMETROS _tbParametros = new TB_PARAMETROS();
+                    _tbParametros.cadena = EncryptionManager.Decrypt(ConfigurationManager.ConnectionStrings[cadena].ToString());
+                    _tbParametros.querySelect = "WHERE Nombre_Parametro like @OIM";
                     dicParameter = new Dictionary<string, string>();
                     dicParameter.Add("@OIM", "%OIM%");
 
-                    var dtParametrosSwitch = p.select(dicParameter).Tables[0];
+                    var dtParametrosSwitch = _tbParametros.select(dicParameter).Tables[0];
                     // CopyToDataTable throws InvalidOperationException when no row matches, which
                     // propagates out of this method.
                     var dtSwitch = dtParametrosSwitch.Select("Nombre_Parametro = 'OIM_restSwitch'").CopyToDataTable();
@@ -88,17 +88,17 @@ namespace Logica.Modulos.Login
                         _tbOim.querySelect = "WHERE username = @usuario";
                         dicParameter = new Dictionary<string, string>();
                         dicParameter.Add("@usuario", usuario);
-                        dtResenasUsersResult = _tbOim.select(dicParameter).Tables[0];
+                        dtUsuario = _tbOim.select(dicParameter).Tables[0];
                     }
                     else
                     {
                         vtap.querySelect = "WHERE Login_OIM IN (@usuario)";
                         dicParameter = new Dictionary<string, string>();
                         dicParameter.Add("@usuario", usuario);
-                        dtResenasUsersResult = vtap.selectOIM(dicParameter).Tables[0];
+                        dtUsuario = vtap.selectOIM(dicParameter).Tables[0];
                     }
 
-                    if (dtResenasUsersResult != null && dtResenasUsersResult.Rows.Count > 0)
+                    if (dtUsuario != null && dtUsuario.Rows.Count > 0)
                     {
                         var _usuario = new TB_Usuarios();
                         string idDocumento = string.Empty;
@@ -111,21 +111,21 @@ namespace Logica.Modulos.Login
                         if (registrosConSwitch == "Activo")
                         {
                             perfilbd = string.Empty;
-                            p.querySelect = "WHERE Nombre_Parametro IN (@param1, @param2, @param3)";
+                            _tbParametros.querySelect = "WHERE Nombre_Parametro IN (@param1, @param2, @param3)";
                             dicParameter = new Dictionary<string, string>();
                             dicParameter.Add("@param1", "Operador Logistico");
                             dicParameter.Add("@param2", "Transportadora");
                             dicParameter.Add("@param3", "Canales");
-                            var parametrosPerfil = p.select(dicParameter).Tables[0];
+                            var parametrosPerfil = _tbParametros.select(dicParameter).Tables[0];
 
                             string perfilOL = "2";
                             string perfilTrans = parametrosPerfil.Select("Nombre_Parametro = 'Transportadora'").Select(f => f["Valor_Parametro"].ToString()).FirstOrDefault();
                             string perfilCanal = parametrosPerfil.Select("Nombre_Parametro = 'Canales'").Select(f => f["Valor_Parametro"].ToString()).FirstOrDefault();
 
-                            perfilbd = dtResenasUsersResult.Rows[0]["profileId"].ToString();
-                            idDocumento = dtResenasUsersResult.Rows[0]["identification"].ToString();
-                            Login_OIM = dtResenasUsersResult.Rows[0]["username"].ToString();
-                            NombreUsuario = dtResenasUsersResult.Rows[0]["names"].ToString() + " " + dtResenasUsersResult.Rows[0]["lastnames"].ToString();
+                            perfilbd = dtUsuario.Rows[0]["profileId"].ToString();
+                            idDocumento = dtUsuario.Rows[0]["identification"].ToString();
+                            Login_OIM = dtUsuario.Rows[0]["username"].ToString();
+                            NombreUsuario = dtUsuario.Rows[0]["names"].ToString() + " " + dtUsuario.Rows[0]["lastnames"].ToString();
 
                             if (perfilbd == perfilOL)
                             {
@@ -156,38 +156,38 @@ namespace Logica.Modulos.Login
                             perfilbd = "";
                             // Columns are read by position, so this depends on the column order
                             // the selectOIM query returns.
-                            idDocumento = Convert.ToString(dtResenasUsersResult.Rows[0][0]);
-                            Login_OIM = Convert.ToString(dtResenasUsersResult.Rows[0][1]);
-                            NombreUsuario = Convert.ToString(dtResenasUsersResult.Rows[0][2]);
-                            perfilbd = Convert.ToString(dtResenasUsersResult.Rows[0][6]);
-                            imagenUsuario = Convert.ToString(dtResenasUsersResult.Rows[0][4]);
-                            p = new TB_PARAMETROS();
-                            p.cadena = EncryptionManager.Decrypt(ConfigurationManager.ConnectionStrings[cadena].ConnectionString);
-                            p.querySelect = "WHERE Nombre_Parametro = @perfil";
+                            idDocumento = Convert.ToString(dtUsuario.Rows[0][0]);
+                            Login_OIM = Convert.ToString(dtUsuario.Rows[0][1]);
+                            NombreUsuario = Convert.ToString(dtUsuario.Rows[0][2]);
+                            perfilbd = Convert.ToString(dtUsuario.Rows[0][6]);
+                            imagenUsuario = Convert.ToString(dtUsuario.Rows[0][4]);
+                            _tbParametros = new TB_PARAMETROS();
+                            _tbParametros.cadena = EncryptionManager.Decrypt(ConfigurationManager.ConnectionStrings[cadena].ConnectionString);
+                            _tbParametros.querySelect = "WHERE Nombre_Parametro = @perfil";
                             dicParameter = new Dictionary<string, string>();
                             dicParameter.Add("@perfil", "Perfil_Operador_Logistico");
 
-                            var parametroPerfil = p.select(dicParameter);
+                            var parametroPerfil = _tbParametros.select(dicParameter);
                             var valoresParamtro = parametroPerfil.Tables[0];
                             var perfilOL = Convert.ToString(valoresParamtro.Rows[0]["Valor_Parametro"]);
 
-                            p.querySelect = "WHERE Nombre_Parametro = @perfil";
+                            _tbParametros.querySelect = "WHERE Nombre_Parametro = @perfil";
                             dicParameter = new Dictionary<string, string>();
                             dicParameter.Add("@perfil", "Perfil_Transportadora");
-                            parametroPerfil = p.select(dicParameter);
+                            parametroPerfil = _tbParametros.select(dicParameter);
                             valoresParamtro = parametroPerfil.Tables[0];
                             var perfilTrans = Convert.ToString(valoresParamtro.Rows[0]["Valor_Parametro"]);
 
-                            p.querySelect = "WHERE Valor_Parametro = @perfil";
+                            _tbParametros.querySelect = "WHERE Valor_Parametro = @perfil";
                             dicParameter = new Dictionary<string, string>();
                             dicParameter.Add("@perfil", "3");
-                            parametroPerfil = p.select(dicParameter);
+                            parametroPerfil = _tbParametros.select(dicParameter);
                             valoresParamtro = parametroPerfil.Tables[0];
 
-                            p.querySelect = "WHERE Nombre_Parametro = @perfil";
+                            _tbParametros.querySelect = "WHERE Nombre_Parametro = @perfil";
                             dicParameter = new Dictionary<string, string>();
                             dicParameter.Add("@perfil", "Perfiles");
-                            parametroPerfil = p.select(dicParameter);
+                            parametroPerfil = _tbParametros.select(dicParameter);
                             valoresParamtro = parametroPerfil.Tables[0];
                             var perfilesParam = Convert.ToString(valoresParamtro.Rows[0]["Valor_Parametro"]);
 
@@ -221,7 +221,7 @@ namespace Logica.Modulos.Login
                         }
                         // Logs the first column of the first row, which in the else branch is the
                         // document read into idDocumento.
-                        _logLogin.logloginCorrecto(Convert.ToString(dtResenasUsersResult.Rows[0][0]));
+                        _logLogin.logloginCorrecto(Convert.ToString(dtUsuario.Rows[0][0]));
                         return _usuario;
                     }
                     else

@@ -105,7 +105,7 @@ namespace Logica.Modulos.Usuario
                 var valRol = ValidarRol(_usuario.ROL);
                 var valEmail = ValidarEmail(_usuario.EMAIL);
                 var valNombreUsuario = ValidarNombreUsuarioModifica(_usuario.NOMBRE_USUARIO);
-                var usuarioModifica = ValidarUsuarioModifica(_usuario.USUARIO_MODIFICACION);
+                var valUsuarioModifica = ValidarUsuarioModifica(_usuario.USUARIO_MODIFICACION);
 
                 if (!valDocumento.Equals("-1"))
                     throw new Exception(valDocumento);
@@ -119,15 +119,15 @@ namespace Logica.Modulos.Usuario
                     throw new Exception(valEmail);
                 if (!valNombreUsuario.Equals("-1"))
                     throw new Exception(valNombreUsuario);
-                if (!usuarioModifica.Equals("-1"))
-                    throw new Exception(usuarioModifica);
+                if (!valUsuarioModifica.Equals("-1"))
+                    throw new Exception(valUsuarioModifica);
 
                 UsuarioManager _managerUsuario = new UsuarioManager();
                 // ValidarDocumentoModificacion has already confirmed this document exists under
                 // the same lookup flag, so the record is expected to be non-null here.
-                var UsuarioQueUser = _managerUsuario.ObtenerUsuario(_usuario.ID_DOCUMENTO, true);
-                _usuario.FECHA_CREACION = UsuarioQueUser.FECHA_CREACION;
-                _usuario.USUARIO_CREACION = UsuarioQueUser.USUARIO_CREACION;
+                var usuarioGuardado = _managerUsuario.ObtenerUsuario(_usuario.ID_DOCUMENTO, true);
+                _usuario.FECHA_CREACION = usuarioGuardado.FECHA_CREACION;
+                _usuario.USUARIO_CREACION = usuarioGuardado.USUARIO_CREACION;
                 _usuario.FECHA_MODIFICACION = DateTime.Now;
                 LogicLog _log = new LogicLog();
                 string resultado =  _managerUsuario.Actualizar(_usuario);
@@ -183,8 +183,8 @@ namespace Logica.Modulos.Usuario
                 if (nombreUsuario.Count() > 50)
                     throw new Exception("El nombre del Usuario no debe superar los 50 caracteres.");
 
-                UsuarioManager _usuario = new UsuarioManager();
-                var usuarioExiste = _usuario.ObtenerUsuarioPorNombreUsuario(nombreUsuario, false);
+                UsuarioManager _managerUsuario = new UsuarioManager();
+                var usuarioExiste = _managerUsuario.ObtenerUsuarioPorNombreUsuario(nombreUsuario, false);
                 if (usuarioExiste != null)
                     throw new Exception("El usuario ya existe en el sistema.");
 
@@ -306,8 +306,8 @@ namespace Logica.Modulos.Usuario
                     throw new Exception("El ID del documento no puede ser mayor a 15.");
                 if (idDocumento.Any(x => !Char.IsNumber(x)))
                     throw new Exception("El ID del documento debe ser numérico.");
-                UsuarioManager _usuario = new UsuarioManager();
-                var usuario = _usuario.ObtenerUsuario(idDocumento, false);
+                UsuarioManager _managerUsuario = new UsuarioManager();
+                var usuario = _managerUsuario.ObtenerUsuario(idDocumento, false);
                 if (usuario != null)
                     throw new Exception("El usuario ya existe en el sistema.");
                 return "-1";
@@ -330,8 +330,8 @@ namespace Logica.Modulos.Usuario
                     throw new Exception("El ID del documento no puede ser mayor a 15.");
                 if (idDocumento.Any(x => !Char.IsNumber(x)))
                     throw new Exception("El ID del documento debe ser numérico.");
-                UsuarioManager _usuario = new UsuarioManager();
-                var usuario = _usuario.ObtenerUsuario(idDocumento,true);
+                UsuarioManager _managerUsuario = new UsuarioManager();
+                var usuario = _managerUsuario.ObtenerUsuario(idDocumento,true);
                 if (usuario == null)
                     throw new Exception("El ID Documento: " + idDocumento +" no existe en la BD.");
                 return "-1";
