@@ -54,8 +54,7 @@ namespace Logica.Modulos.Login
             LogicLog _logLogin = new LogicLog();
             try
             {
-                Boolean resultado = validarDirectorioActivo(usuario, password);
-                if (!resultado)
+                if (!validarDirectorioActivo(usuario, password))
                 {
                     _logLogin.logloginIncorrecto(usuario);
                     return null;
@@ -110,7 +109,6 @@ namespace Logica.Modulos.Login
                         // Reads the first row's columns by name. Profiles are compared as strings.
                         if (registrosConSwitch == "Activo")
                         {
-                            perfilbd = string.Empty;
                             _tbParametros.querySelect = "WHERE Nombre_Parametro IN (@param1, @param2, @param3)";
                             dicParameter = new Dictionary<string, string>();
                             dicParameter.Add("@param1", "Operador Logistico");
@@ -153,7 +151,6 @@ namespace Logica.Modulos.Login
                         else
                         {
                             #region Validar Por Perfil
-                            perfilbd = "";
                             // Columns are read by position, so this depends on the column order
                             // the selectOIM query returns.
                             idDocumento = Convert.ToString(dtUsuario.Rows[0][0]);

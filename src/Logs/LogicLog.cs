@@ -96,8 +96,7 @@ namespace Logica.Modulos.Logs
             try
             {
                 LogsManager _log = new LogsManager();
-                var resultado = _log.ObtenerLogs(fechaInicio, fechaFin);
-                return resultado;
+                return _log.ObtenerLogs(fechaInicio, fechaFin);
             }
             catch (Exception)
             {
@@ -112,8 +111,7 @@ namespace Logica.Modulos.Logs
             try
             {
                 LogsManager _log = new LogsManager();
-                var resultado = _log.ObtenerConsultasUsuario(fechaInicio, fechaFin);
-                return resultado;
+                return _log.ObtenerConsultasUsuario(fechaInicio, fechaFin);
             }
             catch (Exception)
             {

@@ -17,8 +17,7 @@ namespace Logica.Modulos.Usuario
     {
         public List<TB_Usuarios> ObtenerUsuarios()
         {
-            var listaUsuarios = new UsuarioManager().ObtenerUsuarios(false);
-            return listaUsuarios;
+            return new UsuarioManager().ObtenerUsuarios(false);
         }
 
         /// <summary>
